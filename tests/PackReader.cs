@@ -46,7 +46,7 @@ static class PackReader
     public static XmlDocument Xml(byte[] data)
     {
         XmlDocument doc = new XmlDocument();
-        doc.LoadXml(Encoding.UTF8.GetString(data));
+        doc.Load(new MemoryStream(data));
         return doc;
     }
 }

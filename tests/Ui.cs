@@ -52,6 +52,7 @@ static class Ui
         }
         finally
         {
+            timer.Stop();
             timer.Dispose();
         }
         Assert.Empty(queue);
@@ -76,7 +77,7 @@ static class Ui
         }
         catch (TargetInvocationException e)
         {
-            throw e.InnerException;
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
         }
     }
 

@@ -875,6 +875,11 @@ namespace PatternTool
 
         private void uploadToTsr_Click(object sender, EventArgs e)
         {
+            _creatorDetails = _workshop.GetCreatorDetails();
+            if (_creatorDetails == null)
+            {
+                return;
+            }
             _worker = new System.ComponentModel.BackgroundWorker();
             _worker.WorkerSupportsCancellation = false;
             _worker.DoWork += new System.ComponentModel.DoWorkEventHandler(worker_DoWork);
