@@ -59,7 +59,9 @@ public class PatternFormTests
     [Fact]
     public void ExportSavesTheMaskComplatePatternListThumbnailAndDescriptor()
     {
-        Dictionary<string, byte[]> entries = Export(ReadyForm(Ui.Workshop()));
+        PatternForm form = ReadyForm(Ui.Workshop());
+        Describe(form, "Tom & Jerry's", "<b>bold</b>");
+        Dictionary<string, byte[]> entries = Export(form);
 
         Assert.Equal(5, entries.Count);
         XmlDocument descriptor = PackReader.Xml(entries.Single(e => e.Key.StartsWith("key:0604abda")).Value);
@@ -68,7 +70,9 @@ public class PatternFormTests
         Assert.All(keys, key => Assert.Contains(key, entries.Keys));
         XmlDocument complate = PackReader.Xml(entries[keys[0]]);
         Assert.Contains(complate.SelectSingleNode("//param[@name='rgbmask']/@default").Value, entries.Keys);
-        Assert.Equal("My Pattern", descriptor.SelectSingleNode("//packagetitle").InnerText);
+        // Escaped once, by the form.
+        Assert.Equal("Tom & Jerry's", descriptor.SelectSingleNode("//packagetitle").InnerText);
+        Assert.Equal("<b>bold</b>", descriptor.SelectSingleNode("//packagedesc").InnerText);
         using (Image thumbnail = Image.FromStream(new MemoryStream(entries[keys[3]])))
         {
             Assert.Equal(new Size(256, 256), thumbnail.Size);
@@ -162,5 +166,87 @@ public class PatternFormTests
         Assert.Equal(new[] { "Color 0", "Color 2" }, complate.SelectNodes("//param[@type='color']/@name").Cast<XmlNode>().Select(n => n.Value));
         Assert.Equal(new[] { "($Color 0)", "($Color 2)" }, complate.SelectNodes("//step[@type='ColorFill' and @enableBlending]/@color").Cast<XmlNode>().Select(n => n.Value));
         Assert.Equal(new[] { "True", "False" }, complate.SelectNodes("//step/@enableBlending").Cast<XmlNode>().Select(n => n.Value));
+    }
+
+    [Fact]
+    public void ADdsMaskIsDecodedForTheFormAndPackedAsLoaded()
+    {
+        PatternForm form = NewForm(Ui.Workshop());
+        string dds = Images.Dxt1File();
+        PickMask(form, dds);
+
+        Bitmap mask = (Bitmap)Control<PictureBox>(form, "maskImage").Image;
+        Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), mask.GetPixel(1, 1).ToArgb());
+        Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), mask.GetPixel(1, 3).ToArgb());
+        Assert.True(Control<CheckBox>(form, "palette4Enabled").Enabled);
+        Assert.False(Control<CheckBox>(form, "useCompression").Enabled);
+
+        Describe(form, "Title", "Description");
+        Assert.Contains(File.ReadAllBytes(dds), Export(form).Values);
+    }
+
+    [Fact]
+    public void AnImageMaskIsPackedAsDxt3OnlyWithCompressionTicked()
+    {
+        PatternForm form = ReadyForm(Ui.Workshop());
+        Control<CheckBox>(form, "useCompression").Checked = true;
+        byte[] compressed = Export(form).Single(e => e.Key.StartsWith("key:00b2d882")).Value;
+        Assert.Equal("DXT3", System.Text.Encoding.ASCII.GetString(compressed, 84, 4));
+        Assert.Equal(128 + 256 * 256, compressed.Length);
+
+        Control<CheckBox>(form, "useCompression").Checked = false;
+        byte[] plain = Export(form).Single(e => e.Key.StartsWith("key:00b2d882")).Value;
+        Assert.Equal(0x41, System.BitConverter.ToInt32(plain, 80));
+        Assert.Equal(128 + 256 * 256 * 4, plain.Length);
+    }
+
+    [Fact]
+    public void AMaskImageOfAnotherSizeIsScaledOnlyIfTheUserAgreesAndABadImageIsRefused()
+    {
+        PatternForm form = NewForm(Ui.Workshop());
+        PickMask(form, Ui.MaskPng());
+        Image first = Ui.Get<Image>(form, "_mask");
+        string wide = Ui.MaskPng(300, 200);
+        Assert.StartsWith("The image need to be scaled", Assert.Single(PickMask(form, wide, "No")));
+        Assert.Same(first, Ui.Get<Image>(form, "_mask"));
+
+        PickMask(form, wide, "Yes");
+        Assert.Equal(new Size(256, 256), Ui.Get<Image>(form, "_mask").Size);
+
+        string bad = Ui.TempFile("bad.png");
+        File.WriteAllText(bad, "not an image");
+        Assert.Equal(new[] { "Invalid image file" }, PickMask(form, bad, "OK"));
+    }
+
+    [Fact]
+    public void TheHexBoxColoursTheSwatchOrTurnsSalmon()
+    {
+        PatternForm form = NewForm(Ui.Workshop());
+        TextBox hex = Control<TextBox>(form, "color1");
+        hex.Text = "12G456";
+        Assert.Equal(Color.LightSalmon, hex.BackColor);
+        hex.Text = "00FF80";
+        Assert.Equal(Color.White, hex.BackColor);
+        Assert.Equal(Color.FromArgb(0, 255, 128).ToArgb(), Control<PictureBox>(form, "palette1Image").BackColor.ToArgb());
+    }
+
+    [Fact]
+    public void ThePreviewPaintsEnabledChannelsOverTheFillAndTiles()
+    {
+        PatternForm form = NewForm(Ui.Workshop());
+        PickMask(form, Ui.MaskPng());
+        PickColor(form, "bgFillPanel_MouseClick", Color.White);
+        Control<CheckBox>(form, "palette1Enabled").Checked = true;
+        PickColor(form, "palette1Image_MouseClick", Color.Blue);
+
+        Bitmap preview = (Bitmap)Control<PictureBox>(form, "preview").Image;
+        Assert.Equal(Color.Blue.ToArgb(), preview.GetPixel(10, 10).ToArgb());
+        Assert.Equal(Color.White.ToArgb(), preview.GetPixel(200, 10).ToArgb());
+        Assert.Equal(Color.White.ToArgb(), preview.GetPixel(10, 250).ToArgb());
+
+        Control<CheckBox>(form, "tile").Checked = true;
+        Bitmap tiled = (Bitmap)Control<PictureBox>(form, "preview").Image;
+        Assert.Equal(Color.Blue.ToArgb(), tiled.GetPixel(85 + 10, 10).ToArgb());
+        Assert.Equal(Color.White.ToArgb(), tiled.GetPixel(85 + 70, 10).ToArgb());
     }
 }

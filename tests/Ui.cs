@@ -113,3 +113,32 @@ static class Ui
         return new StandInWorkshop { CreatorName = "Test Creator", UploadFolder = TempFile("uploads") };
     }
 }
+
+/// <summary>Test images made in code.</summary>
+static class Images
+{
+    /// <summary>A 4x4 DXT1 file of one block: red in the top two rows, blue in the bottom two.</summary>
+    public static string Dxt1File()
+    {
+        MemoryStream ms = new MemoryStream();
+        BinaryWriter w = new BinaryWriter(ms);
+        w.Write(System.Text.Encoding.ASCII.GetBytes("DDS "));
+        foreach (int value in new[] { 124, 0x81007, 4, 4, 8, 0, 1 })
+        {
+            w.Write(value);
+        }
+        w.Write(new byte[44]);
+        w.Write(32);
+        w.Write(4);
+        w.Write(System.Text.Encoding.ASCII.GetBytes("DXT1"));
+        w.Write(new byte[20]);
+        w.Write(0x1000);
+        w.Write(new byte[16]);
+        w.Write((ushort)0xF800);
+        w.Write((ushort)0x001F);
+        w.Write(new byte[] { 0x00, 0x00, 0x55, 0x55 });
+        string path = Ui.TempFile("mask.dds");
+        File.WriteAllBytes(path, ms.ToArray());
+        return path;
+    }
+}

@@ -162,6 +162,8 @@ namespace PatternTool
                         {
                             if (DialogResult.No == MessageBox.Show(this, "The image need to be scaled and as a result it can look distorted, to avoid this please make the image dimension 256x256 pixels. Do you want to continue?", "Notice", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation))
                             {
+                                // The declined image is dropped: the mask stays the one shown.
+                                _mask = maskImage.Image;
                                 return;
                             }
                             Bitmap img = new Bitmap(256, 256);
