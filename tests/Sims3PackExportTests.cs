@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
-using System.Xml;
+using Package;
+using PatternTool;
 using Package.Sims3Files;
 using Sims3WorkshopSDK;
 using Sims3WorkshopSDK.Interfaces;
@@ -21,16 +23,23 @@ public class Sims3PackExportTests
     }
 
     [Fact]
-    public void TheProjectIsSavedWhereTheUserPicks()
+    public void AnEditedPatternProjectIsSavedWhereTheUserPicks()
     {
-        XML resource = new XML(0x12345678) { InstanceID = 7 };
-        resource.Documents.Add(PackReader.Xml(System.Text.Encoding.UTF8.GetBytes("<a>b</a>")));
+        // As the example host does: the editor's complate and mask become the current project.
+        PatternForm editor = new PatternForm(true);
+        editor.SetWorkshopInstance(Ui.Workshop());
+        Ui.Run(() => Ui.Click(editor, "maskImage_MouseClick"), Ui.MaskPng());
+        Ui.Call(editor, "doneBtn_Click", editor, System.EventArgs.Empty);
+        StandInProject project = new StandInProject("pattern", editor.Complate, editor.RGBMask);
         string path = Ui.TempFile("out.sims3pack");
 
-        Assert.Equal(new[] { "Export done!" }, Ui.Run(Plugin(new StandInProject("proj", resource)).Export, path, "OK"));
+        Assert.Equal(new[] { "Export done!" }, Ui.Run(Plugin(project).Export, path, "OK"));
 
-        byte[] package = PackReader.Package(File.ReadAllBytes(path));
-        Assert.Equal("<a>b</a>", System.Text.Encoding.UTF8.GetString(PackReader.Entries(package)[resource.GenerateResKey()]));
+        byte[] saved = File.ReadAllBytes(path);
+        Assert.Equal(((Sims3Package)project.ExportSims3Pack()).Data, saved);
+        Dictionary<string, byte[]> entries = PackReader.Entries(PackReader.Package(saved));
+        Assert.Equal(editor.Complate.GetData(), entries[editor.Complate.GenerateResKey()]);
+        Assert.Equal(editor.RGBMask.GetData(), entries[editor.RGBMask.GenerateResKey()]);
     }
 
     [Fact]
