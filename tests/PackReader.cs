@@ -19,10 +19,10 @@ static class PackReader
         return doc;
     }
 
-    /// <summary>The only package the container embeds, found through the manifest.</summary>
+    /// <summary>The one package the container embeds, found through the manifest.</summary>
     public static byte[] Package(byte[] pack)
     {
-        XmlNode file = Manifest(pack).SelectSingleNode("/Sims3Package/PackagedFile");
+        XmlNode file = Assert.Single(Manifest(pack).SelectNodes("/Sims3Package/PackagedFile").Cast<XmlNode>());
         int start = 17 + BitConverter.ToInt32(pack, 13) + int.Parse(file["Offset"].InnerText);
         return pack.Skip(start).Take(int.Parse(file["Length"].InnerText)).ToArray();
     }
