@@ -28,15 +28,10 @@ public class PatternFormTests
         Ui.Run(() => Ui.Click(form, handler), "OK");
     }
 
-    static T Control<T>(PatternForm form, string name)
-    {
-        return Ui.Get<T>(form, name);
-    }
-
     static void Describe(PatternForm form, string title, string description)
     {
-        Control<TextBox>(form, "title").Text = title;
-        Control<TextBox>(form, "description").Text = description;
+        Ui.Get<TextBox>(form, "title").Text = title;
+        Ui.Get<TextBox>(form, "description").Text = description;
     }
 
     static PatternForm ReadyForm(StandInWorkshop workshop)
@@ -44,7 +39,7 @@ public class PatternFormTests
         PatternForm form = NewForm(workshop);
         PickMask(form, Ui.MaskPng());
         Describe(form, "My Pattern", "A test pattern");
-        Control<CheckBox>(form, "palette1Enabled").Checked = true;
+        Ui.Get<CheckBox>(form, "palette1Enabled").Checked = true;
         return form;
     }
 
@@ -128,8 +123,8 @@ public class PatternFormTests
     {
         PatternForm form = NewForm(Ui.Workshop(), true);
         form.Show();
-        Assert.False(Control<Button>(form, "exportBtn").Visible);
-        Assert.False(Control<Button>(form, "uploadToTsr").Visible);
+        Assert.False(Ui.Get<Button>(form, "exportBtn").Visible);
+        Assert.False(Ui.Get<Button>(form, "uploadToTsr").Visible);
         PickMask(form, Ui.MaskPng());
 
         Assert.Empty(Ui.Run(() => Ui.Click(form, "doneBtn_Click")));
@@ -156,9 +151,9 @@ public class PatternFormTests
     {
         PatternForm form = NewForm(Ui.Workshop(), true);
         PickMask(form, Ui.MaskPng());
-        Control<CheckBox>(form, "palette1Enabled").Checked = true;
-        Control<CheckBox>(form, "palette3Enabled").Checked = true;
-        Control<CheckBox>(form, "palette3Blending").Checked = false;
+        Ui.Get<CheckBox>(form, "palette1Enabled").Checked = true;
+        Ui.Get<CheckBox>(form, "palette3Enabled").Checked = true;
+        Ui.Get<CheckBox>(form, "palette3Blending").Checked = false;
 
         Ui.Call(form, "doneBtn_Click", form, System.EventArgs.Empty);
 
@@ -175,11 +170,11 @@ public class PatternFormTests
         string dds = Images.Dxt1File();
         PickMask(form, dds);
 
-        Bitmap mask = (Bitmap)Control<PictureBox>(form, "maskImage").Image;
+        Bitmap mask = (Bitmap)Ui.Get<PictureBox>(form, "maskImage").Image;
         Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), mask.GetPixel(1, 1).ToArgb());
         Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), mask.GetPixel(1, 3).ToArgb());
-        Assert.True(Control<CheckBox>(form, "palette4Enabled").Enabled);
-        Assert.False(Control<CheckBox>(form, "useCompression").Enabled);
+        Assert.True(Ui.Get<CheckBox>(form, "palette4Enabled").Enabled);
+        Assert.False(Ui.Get<CheckBox>(form, "useCompression").Enabled);
 
         Describe(form, "Title", "Description");
         Assert.Contains(File.ReadAllBytes(dds), Export(form).Values);
@@ -189,12 +184,12 @@ public class PatternFormTests
     public void AnImageMaskIsPackedAsDxt3OnlyWithCompressionTicked()
     {
         PatternForm form = ReadyForm(Ui.Workshop());
-        Control<CheckBox>(form, "useCompression").Checked = true;
+        Ui.Get<CheckBox>(form, "useCompression").Checked = true;
         byte[] compressed = Export(form).Single(e => e.Key.StartsWith("key:00b2d882")).Value;
         Assert.Equal("DXT3", System.Text.Encoding.ASCII.GetString(compressed, 84, 4));
         Assert.Equal(128 + 256 * 256, compressed.Length);
 
-        Control<CheckBox>(form, "useCompression").Checked = false;
+        Ui.Get<CheckBox>(form, "useCompression").Checked = false;
         byte[] plain = Export(form).Single(e => e.Key.StartsWith("key:00b2d882")).Value;
         Assert.Equal(0x41, System.BitConverter.ToInt32(plain, 80));
         Assert.Equal(128 + 256 * 256 * 4, plain.Length);
@@ -222,12 +217,12 @@ public class PatternFormTests
     public void TheHexBoxColoursTheSwatchOrTurnsSalmon()
     {
         PatternForm form = NewForm(Ui.Workshop());
-        TextBox hex = Control<TextBox>(form, "color1");
+        TextBox hex = Ui.Get<TextBox>(form, "color1");
         hex.Text = "12G456";
         Assert.Equal(Color.LightSalmon, hex.BackColor);
         hex.Text = "00FF80";
         Assert.Equal(Color.White, hex.BackColor);
-        Assert.Equal(Color.FromArgb(0, 255, 128).ToArgb(), Control<PictureBox>(form, "palette1Image").BackColor.ToArgb());
+        Assert.Equal(Color.FromArgb(0, 255, 128).ToArgb(), Ui.Get<PictureBox>(form, "palette1Image").BackColor.ToArgb());
     }
 
     [Fact]
@@ -236,16 +231,16 @@ public class PatternFormTests
         PatternForm form = NewForm(Ui.Workshop());
         PickMask(form, Ui.MaskPng());
         PickColor(form, "bgFillPanel_MouseClick", Color.White);
-        Control<CheckBox>(form, "palette1Enabled").Checked = true;
+        Ui.Get<CheckBox>(form, "palette1Enabled").Checked = true;
         PickColor(form, "palette1Image_MouseClick", Color.Blue);
 
-        Bitmap preview = (Bitmap)Control<PictureBox>(form, "preview").Image;
+        Bitmap preview = (Bitmap)Ui.Get<PictureBox>(form, "preview").Image;
         Assert.Equal(Color.Blue.ToArgb(), preview.GetPixel(10, 10).ToArgb());
         Assert.Equal(Color.White.ToArgb(), preview.GetPixel(200, 10).ToArgb());
         Assert.Equal(Color.White.ToArgb(), preview.GetPixel(10, 250).ToArgb());
 
-        Control<CheckBox>(form, "tile").Checked = true;
-        Bitmap tiled = (Bitmap)Control<PictureBox>(form, "preview").Image;
+        Ui.Get<CheckBox>(form, "tile").Checked = true;
+        Bitmap tiled = (Bitmap)Ui.Get<PictureBox>(form, "preview").Image;
         Assert.Equal(Color.Blue.ToArgb(), tiled.GetPixel(85 + 10, 10).ToArgb());
         Assert.Equal(Color.White.ToArgb(), tiled.GetPixel(85 + 70, 10).ToArgb());
     }
