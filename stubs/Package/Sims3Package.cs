@@ -85,9 +85,13 @@ namespace Package
             Data = ms.ToArray();
         }
 
+        /// <summary>Writes Data, serialising first only if that has not been done yet.</summary>
         public void SaveToFile(string path)
         {
-            Serialize();
+            if (Data == null)
+            {
+                Serialize();
+            }
             File.WriteAllBytes(path, Data);
         }
 
