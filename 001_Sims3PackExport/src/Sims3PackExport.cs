@@ -58,14 +58,16 @@ namespace Sims3PackExport
 
             // The package is built before the user picks a file, so cancelling the dialog discards
             // a finished export and shows no message.
-            SaveFileDialog dlg = new SaveFileDialog();
-            dlg.Filter = "Sim3Pack (*.sims3pack)|*.sims3pack";
-            // FilterIndex is 1-based, so 1 selects the only entry in the filter.
-            dlg.FilterIndex = 1;
-            if (dlg.ShowDialog() == DialogResult.OK)
+            using (SaveFileDialog dlg = new SaveFileDialog())
             {
-                package.SaveToFile(dlg.FileName);
-                MessageBox.Show("Export done!", "Done", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                dlg.Filter = "Sim3Pack (*.sims3pack)|*.sims3pack";
+                // FilterIndex is 1-based, so 1 selects the only entry in the filter.
+                dlg.FilterIndex = 1;
+                if (dlg.ShowDialog() == DialogResult.OK)
+                {
+                    package.SaveToFile(dlg.FileName);
+                    MessageBox.Show("Export done!", "Done", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                }
             }
         }
     }
