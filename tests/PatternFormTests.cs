@@ -6,6 +6,8 @@ using System.Windows.Forms;
 using System.Xml;
 using PatternTool;
 using Sims3WorkshopSDK;
+using Sims3WorkshopSDK.Classes;
+using Sims3WorkshopSDK.Interfaces;
 using Xunit;
 
 public class PatternFormTests
@@ -14,7 +16,20 @@ public class PatternFormTests
     {
         PatternForm form = new PatternForm(isEditor);
         form.SetWorkshopInstance(workshop);
+        // Open, as the user has it: the thumbnail is drawn on the form's thread.
+        form.Show();
         return form;
+    }
+
+    /// <summary>A host whose creator details can come without the name that export needs.</summary>
+    class HostWithoutCreatorName : StandInWorkshop, IWorkshop
+    {
+        public bool NameMissing;
+
+        public new CreatorDetails GetCreatorDetails()
+        {
+            return NameMissing ? new CreatorDetails() : base.GetCreatorDetails();
+        }
     }
 
     static List<string> PickMask(PatternForm form, string path, params string[] answers)
@@ -89,6 +104,17 @@ public class PatternFormTests
         anonymous.CreatorName = "";
         form = ReadyForm(anonymous);
         Assert.Empty(Ui.Run(() => Ui.Click(form, "exportBtn_Click")));
+
+        // A failing export says why, and neither saves nor uploads the package made before it.
+        HostWithoutCreatorName host = new HostWithoutCreatorName { CreatorName = "Test Creator", UploadFolder = Ui.TempFile("uploads") };
+        form = ReadyForm(host);
+        Export(form);
+        host.NameMissing = true;
+        string path = Ui.TempFile("pattern.Sims3Pack");
+        Assert.StartsWith("Export failed: ", Assert.Single(Ui.Run(() => Ui.Click(form, "exportBtn_Click"), path, "OK")));
+        Assert.False(File.Exists(path));
+        Assert.StartsWith("Export failed: ", Assert.Single(Ui.Run(() => Ui.Click(form, "uploadToTsr_Click"), "OK")));
+        Assert.False(Directory.Exists(host.UploadFolder));
     }
 
     [Fact]
@@ -122,9 +148,12 @@ public class PatternFormTests
     public void EditorModeHandsBackAComplateForItsMaskAndClosesWithoutAsking()
     {
         PatternForm form = NewForm(Ui.Workshop(), true);
-        form.Show();
         Assert.False(Ui.Get<Button>(form, "exportBtn").Visible);
         Assert.False(Ui.Get<Button>(form, "uploadToTsr").Visible);
+        // Done without a mask says so and leaves the form open with no result.
+        Assert.Equal(new[] { "No RGB mask file chosen." }, Ui.Run(() => Ui.Click(form, "doneBtn_Click"), "OK"));
+        Assert.True(form.Visible);
+        Assert.Null(form.Complate);
         PickMask(form, Ui.MaskPng());
 
         Assert.Empty(Ui.Run(() => Ui.Click(form, "doneBtn_Click")));
@@ -139,7 +168,6 @@ public class PatternFormTests
     public void ClosingTheStandaloneToolAsksFirst()
     {
         PatternForm form = NewForm(Ui.Workshop());
-        form.Show();
         Assert.Equal(new[] { "Are you sure?" }, Ui.Run(form.Close, "No"));
         Assert.True(form.Visible);
         Assert.Equal(new[] { "Are you sure?" }, Ui.Run(form.Close, "Yes"));

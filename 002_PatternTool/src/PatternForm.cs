@@ -337,15 +337,14 @@ namespace PatternTool
             {
                 newColor = WorkshopUtil.GetColorfromHex(color1.Text);
                 color1.BackColor = Color.White;
-                // UpdatePattern runs before the swatch is set on the line below. The handler is
-                // also wired to Leave, which runs it again once the swatch holds the new colour.
+                // The swatch is set before UpdatePattern, which reads the colour from it.
+                palette1Image.BackColor = newColor;
                 UpdatePattern();
             }
             catch (Exception)
             {
                 color1.BackColor = Color.LightSalmon;
             }
-            palette1Image.BackColor = newColor;
         }
 
         private void Color2Change(object sender, EventArgs e)
@@ -355,13 +354,13 @@ namespace PatternTool
             {
                 newColor = WorkshopUtil.GetColorfromHex(color2.Text);
                 color2.BackColor = Color.White;
+                palette2Image.BackColor = newColor;
                 UpdatePattern();
             }
             catch (Exception)
             {
                 color2.BackColor = Color.LightSalmon;
             }
-            palette2Image.BackColor = newColor;
         }
 
         private void Color3Change(object sender, EventArgs e)
@@ -371,13 +370,13 @@ namespace PatternTool
             {
                 newColor = WorkshopUtil.GetColorfromHex(color3.Text);
                 color3.BackColor = Color.White;
+                palette3Image.BackColor = newColor;
                 UpdatePattern();
             }
             catch (Exception)
             {
                 color3.BackColor = Color.LightSalmon;
             }
-            palette3Image.BackColor = newColor;
         }
 
         private void Color4Change(object sender, EventArgs e)
@@ -387,13 +386,13 @@ namespace PatternTool
             {
                 newColor = WorkshopUtil.GetColorfromHex(color4.Text);
                 color4.BackColor = Color.White;
+                palette4Image.BackColor = newColor;
                 UpdatePattern();
             }
             catch (Exception)
             {
                 color4.BackColor = Color.LightSalmon;
             }
-            palette4Image.BackColor = newColor;
         }
 
         private void UpdatePattern()
@@ -506,16 +505,28 @@ namespace PatternTool
                 _progress.ShowDialog(this);
                 _worker.Dispose();
 
-                FileStream fs = new FileStream(sfd.FileName, FileMode.Create);
-                // Writes the bytes produced by export(), which called Serialize before returning.
-                fs.Write(_package.Data, 0, _package.Data.Length);
+                // A null package here means the background export failed, and said so.
+                if (_package == null)
+                {
+                    return;
+                }
+                using (FileStream fs = new FileStream(sfd.FileName, FileMode.Create))
+                {
+                    // Writes the bytes produced by export(), which called Serialize before returning.
+                    fs.Write(_package.Data, 0, _package.Data.Length);
+                }
                 MessageBox.Show("File exported ok!", "Success", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                fs.Close();
             }
         }
 
         void _worker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
+            // A failed export leaves no package, so neither caller saves or uploads an earlier one.
+            if (e.Error != null)
+            {
+                _package = null;
+                MessageBox.Show(_progress, "Export failed: " + e.Error.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
             _progress.Close();
         }
 
@@ -607,7 +618,8 @@ namespace PatternTool
             // Draws whatever the preview box currently shows, tiled or not, scaled from 256 to 222
             // pixels at offset 18. That leaves 18 pixels free at the top and left and 16 at the
             // right and bottom (256 - 240) for the overlay drawn next.
-            graph.DrawImage(preview.Image, new Rectangle(18, 18, 222, 222), 0, 0, 256, 256, GraphicsUnit.Pixel);
+            // The draw runs on the form's thread, which also paints the preview box from this image.
+            Invoke((MethodInvoker)delegate { graph.DrawImage(preview.Image, new Rectangle(18, 18, 222, 222), 0, 0, 256, 256, GraphicsUnit.Pixel); });
             Image img = PatternTool.Properties.Resources.thumboverlay;
             graph.DrawImage(img, new Point(0, 0));
 
@@ -892,7 +904,7 @@ namespace PatternTool
             _progress.ShowDialog(this);
             _worker.Dispose();
 
-            // A null package here means the background export produced nothing.
+            // A null package here means the background export failed, and said so.
             if (_package == null) {
                return;
             }
@@ -1005,6 +1017,7 @@ namespace PatternTool
             graph.DrawImage(_preview, new Rectangle(0, 170, 85, 85), 0, 0, 256, 256, GraphicsUnit.Pixel);
             graph.DrawImage(_preview, new Rectangle(85, 170, 85, 85), 0, 0, 256, 256, GraphicsUnit.Pixel);
             graph.DrawImage(_preview, new Rectangle(170, 170, 85, 85), 0, 0, 256, 256, GraphicsUnit.Pixel);
+            graph.Dispose();
 
             preview.Image = tiledPreview;
         }
@@ -1040,9 +1053,11 @@ namespace PatternTool
 
         private void doneBtn_Click(object sender, EventArgs e)
         {
-            // A modal form closes once this handler returns with a DialogResult set, including
-            // after the early return below.
-            this.DialogResult = DialogResult.OK;
+            if (_dds == null)
+            {
+                MessageBox.Show(this, "No RGB mask file chosen.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                return;
+            }
             int instanceId = new Random().Next();
             int instanceId2 = new Random().Next(instanceId);
             CreatorDetails _creatorDetails = _workshop.GetCreatorDetails();
@@ -1070,6 +1085,8 @@ namespace PatternTool
             // hex package id instead.
             string name = "TSW_" + _creatorDetails.Name.Replace(" ", "_") + "_pattern_" + DateTime.Now.ToFileTime();
             _complate = CreateComplate(name, instanceId, instanceId2, maskResKey);
+            // Set only now, so an early return above leaves the form open with no result.
+            this.DialogResult = DialogResult.OK;
             this.Close();
         }
 
