@@ -684,17 +684,17 @@ namespace PatternTool
             preset.SecondInstanceID = instanceId2;
             string complateResKey = preset.GenerateResKey();
 
-            XmlNode backgrounds = doc.CreateElement("complate");
-            backgrounds.Attributes.Append(CreateAttribute(doc, "category", _pattern.Category));
-            backgrounds.Attributes.Append(CreateAttribute(doc, "type", "fabric"));
-            backgrounds.Attributes.Append(CreateAttribute(doc, "name", name));
-            backgrounds.Attributes.Append(CreateAttribute(doc, "typeConverter", "Medator.ComplateConvertor,Medator"));
-            backgrounds.Attributes.Append(CreateAttribute(doc, "surfaceMaterial", _pattern.SurfaceType));
-            backgrounds.Attributes.Append(CreateAttribute(doc, "reskey", complateResKey));
+            XmlNode complate = doc.CreateElement("complate");
+            complate.Attributes.Append(CreateAttribute(doc, "category", _pattern.Category));
+            complate.Attributes.Append(CreateAttribute(doc, "type", "fabric"));
+            complate.Attributes.Append(CreateAttribute(doc, "name", name));
+            complate.Attributes.Append(CreateAttribute(doc, "typeConverter", "Medator.ComplateConvertor,Medator"));
+            complate.Attributes.Append(CreateAttribute(doc, "surfaceMaterial", _pattern.SurfaceType));
+            complate.Attributes.Append(CreateAttribute(doc, "reskey", complateResKey));
 
             XmlNode guidnode = doc.CreateElement("GUID");
             guidnode.InnerText = _workshop.CreateGuid(_pattern.Title + "_" + name);
-            backgrounds.AppendChild(guidnode);
+            complate.AppendChild(guidnode);
 
             XmlNode variables = doc.CreateElement("variables");
 
@@ -755,13 +755,13 @@ namespace PatternTool
             variables.AppendChild(param6);
 
 
-            backgrounds.AppendChild(variables);
+            complate.AppendChild(variables);
 
             XmlNode texturePart = doc.CreateElement("texturePart");
 
 
 
-            XmlNode step1 = doc.CreateElement("destination");
+            XmlNode destination = doc.CreateElement("destination");
 
             // Background
             XmlNode bgfill = doc.CreateElement("step");
@@ -769,7 +769,7 @@ namespace PatternTool
             bgfill.Attributes.Append(CreateAttribute(doc, "color", WorkshopPattern.ColorAsString(_pattern.BgFill)));
             // The background fill comes first, and each enabled channel then paints over it in R,
             // G, B, A order. A later channel covers an earlier one wherever their masks overlap.
-            step1.AppendChild(bgfill);
+            destination.AppendChild(bgfill);
 
             // Channel 0
             if (_pattern.R.Enabled && _pattern.R.Background == null)
@@ -782,7 +782,7 @@ namespace PatternTool
                 step2.Attributes.Append(CreateAttribute(doc, "texture", "($rgbmask)"));
                 step2.Attributes.Append(CreateAttribute(doc, "select", "1.0000,0.0000,0.0000,0.0000"));
                 step2.Attributes.Append(CreateAttribute(doc, "colorWrite", "Alpha"));
-                step1.AppendChild(step2);
+                destination.AppendChild(step2);
 
                 XmlNode step3 = doc.CreateElement("step");
                 step3.Attributes.Append(CreateAttribute(doc, "type", "ColorFill"));
@@ -797,7 +797,7 @@ namespace PatternTool
                 step3.Attributes.Append(CreateAttribute(doc, "srcBlend", "DestAlpha"));
                 step3.Attributes.Append(CreateAttribute(doc, "dstBlend", "InvDestAlpha"));
                 step3.Attributes.Append(CreateAttribute(doc, "sourceRect", "0,0,1,1"));
-                step1.AppendChild(step3);
+                destination.AppendChild(step3);
 
             }
             // Channel 1
@@ -808,7 +808,7 @@ namespace PatternTool
                 step2.Attributes.Append(CreateAttribute(doc, "texture", "($rgbmask)"));
                 step2.Attributes.Append(CreateAttribute(doc, "select", "0.0000,1.0000,0.0000,0.0000"));
                 step2.Attributes.Append(CreateAttribute(doc, "colorWrite", "Alpha"));
-                step1.AppendChild(step2);
+                destination.AppendChild(step2);
 
                 XmlNode step3 = doc.CreateElement("step");
                 step3.Attributes.Append(CreateAttribute(doc, "type", "ColorFill"));
@@ -817,7 +817,7 @@ namespace PatternTool
                 step3.Attributes.Append(CreateAttribute(doc, "srcBlend", "DestAlpha"));
                 step3.Attributes.Append(CreateAttribute(doc, "dstBlend", "InvDestAlpha"));
                 step3.Attributes.Append(CreateAttribute(doc, "sourceRect", "0,0,1,1"));
-                step1.AppendChild(step3);
+                destination.AppendChild(step3);
             }
             // Channel 2
             if (_pattern.B.Enabled && _pattern.B.Background == null)
@@ -827,7 +827,7 @@ namespace PatternTool
                 step2.Attributes.Append(CreateAttribute(doc, "texture", "($rgbmask)"));
                 step2.Attributes.Append(CreateAttribute(doc, "select", "0.0000,0.0000,1.0000,0.0000"));
                 step2.Attributes.Append(CreateAttribute(doc, "colorWrite", "Alpha"));
-                step1.AppendChild(step2);
+                destination.AppendChild(step2);
 
                 XmlNode step3 = doc.CreateElement("step");
                 step3.Attributes.Append(CreateAttribute(doc, "type", "ColorFill"));
@@ -836,7 +836,7 @@ namespace PatternTool
                 step3.Attributes.Append(CreateAttribute(doc, "srcBlend", "DestAlpha"));
                 step3.Attributes.Append(CreateAttribute(doc, "dstBlend", "InvDestAlpha"));
                 step3.Attributes.Append(CreateAttribute(doc, "sourceRect", "0,0,1,1"));
-                step1.AppendChild(step3);
+                destination.AppendChild(step3);
             }
             // Channel 3
             if (_pattern.A.Enabled && _pattern.A.Background == null)
@@ -846,7 +846,7 @@ namespace PatternTool
                 step2.Attributes.Append(CreateAttribute(doc, "texture", "($rgbmask)"));
                 step2.Attributes.Append(CreateAttribute(doc, "select", "0.0000,0.0000,0.0000,1.0000"));
                 step2.Attributes.Append(CreateAttribute(doc, "colorWrite", "Alpha"));
-                step1.AppendChild(step2);
+                destination.AppendChild(step2);
 
                 XmlNode step3 = doc.CreateElement("step");
                 step3.Attributes.Append(CreateAttribute(doc, "type", "ColorFill"));
@@ -855,7 +855,7 @@ namespace PatternTool
                 step3.Attributes.Append(CreateAttribute(doc, "srcBlend", "DestAlpha"));
                 step3.Attributes.Append(CreateAttribute(doc, "dstBlend", "InvDestAlpha"));
                 step3.Attributes.Append(CreateAttribute(doc, "sourceRect", "0,0,1,1"));
-                step1.AppendChild(step3);
+                destination.AppendChild(step3);
             }
 
             // Runs after all colour steps and writes the spec map's red channel into alpha, so it
@@ -865,24 +865,24 @@ namespace PatternTool
             specSelect.Attributes.Append(CreateAttribute(doc, "texture", "($specmap)"));
             specSelect.Attributes.Append(CreateAttribute(doc, "select", "1.0,0.0,0.0,0.0"));
             specSelect.Attributes.Append(CreateAttribute(doc, "colorWrite", "Alpha"));
-            step1.AppendChild(specSelect);
+            destination.AppendChild(specSelect);
 
-            texturePart.AppendChild(step1);
+            texturePart.AppendChild(destination);
 
-            backgrounds.AppendChild(texturePart);
+            complate.AppendChild(texturePart);
 
-            XmlNode localDesc = doc.CreateElement("localizedName");
-            localDesc.Attributes.Append(CreateAttribute(doc, "key", "Name:" + name));
-            backgrounds.AppendChild(localDesc);
+            XmlNode localName = doc.CreateElement("localizedName");
+            localName.Attributes.Append(CreateAttribute(doc, "key", "Name:" + name));
+            complate.AppendChild(localName);
 
             XmlNode contentTypeNode = doc.CreateElement("contentType");
             contentTypeNode.Attributes.Append(CreateAttribute(doc, "type", "kCustomContent"));
-            backgrounds.AppendChild(contentTypeNode);
-            XmlNode localName = doc.CreateElement("localizedDescription");
-            localName.Attributes.Append(CreateAttribute(doc, "key", "Name:" + name));
-            backgrounds.AppendChild(localName);
+            complate.AppendChild(contentTypeNode);
+            XmlNode localDesc = doc.CreateElement("localizedDescription");
+            localDesc.Attributes.Append(CreateAttribute(doc, "key", "Name:" + name));
+            complate.AppendChild(localDesc);
 
-            doc.AppendChild(backgrounds);
+            doc.AppendChild(complate);
             preset.Documents.Add(doc);
             return preset;
         }
