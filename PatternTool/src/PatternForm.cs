@@ -774,88 +774,88 @@ namespace PatternTool
             // Channel 0
             if (_pattern.R.Enabled && _pattern.R.Background == null)
             {
-                XmlNode step2 = doc.CreateElement("step");
+                XmlNode channelSelect = doc.CreateElement("step");
                 // Copies the mask's red channel into the destination alpha only, which the next
                 // fill uses as its coverage. The select vectors for the R, G, B and A channels are
                 // 1,0,0,0, then 0,1,0,0, 0,0,1,0 and 0,0,0,1.
-                step2.Attributes.Append(CreateAttribute(doc, "type", "ChannelSelect"));
-                step2.Attributes.Append(CreateAttribute(doc, "texture", "($rgbmask)"));
-                step2.Attributes.Append(CreateAttribute(doc, "select", "1.0000,0.0000,0.0000,0.0000"));
-                step2.Attributes.Append(CreateAttribute(doc, "colorWrite", "Alpha"));
-                destination.AppendChild(step2);
+                channelSelect.Attributes.Append(CreateAttribute(doc, "type", "ChannelSelect"));
+                channelSelect.Attributes.Append(CreateAttribute(doc, "texture", "($rgbmask)"));
+                channelSelect.Attributes.Append(CreateAttribute(doc, "select", "1.0000,0.0000,0.0000,0.0000"));
+                channelSelect.Attributes.Append(CreateAttribute(doc, "colorWrite", "Alpha"));
+                destination.AppendChild(channelSelect);
 
-                XmlNode step3 = doc.CreateElement("step");
-                step3.Attributes.Append(CreateAttribute(doc, "type", "ColorFill"));
+                XmlNode colorFill = doc.CreateElement("step");
+                colorFill.Attributes.Append(CreateAttribute(doc, "type", "ColorFill"));
                 // "($Color 0)" must match the name attribute of param1 exactly. The step is
                 // emitted only when the param is, so a disabled channel leaves no reference to a
                 // missing variable.
-                step3.Attributes.Append(CreateAttribute(doc, "color", "($Color 0)"));
-                step3.Attributes.Append(CreateAttribute(doc, "enableBlending", _pattern.R.Blending.ToString()));
+                colorFill.Attributes.Append(CreateAttribute(doc, "color", "($Color 0)"));
+                colorFill.Attributes.Append(CreateAttribute(doc, "enableBlending", _pattern.R.Blending.ToString()));
                 // With DestAlpha/InvDestAlpha the result is src*destAlpha + dst*(1-destAlpha). The
                 // alpha was just filled from this channel of the mask, so a mask value of 0.25
                 // gives 25% of Color 0 over what the earlier steps painted.
-                step3.Attributes.Append(CreateAttribute(doc, "srcBlend", "DestAlpha"));
-                step3.Attributes.Append(CreateAttribute(doc, "dstBlend", "InvDestAlpha"));
-                step3.Attributes.Append(CreateAttribute(doc, "sourceRect", "0,0,1,1"));
-                destination.AppendChild(step3);
+                colorFill.Attributes.Append(CreateAttribute(doc, "srcBlend", "DestAlpha"));
+                colorFill.Attributes.Append(CreateAttribute(doc, "dstBlend", "InvDestAlpha"));
+                colorFill.Attributes.Append(CreateAttribute(doc, "sourceRect", "0,0,1,1"));
+                destination.AppendChild(colorFill);
 
             }
             // Channel 1
             if (_pattern.G.Enabled && _pattern.G.Background == null)
             {
-                XmlNode step2 = doc.CreateElement("step");
-                step2.Attributes.Append(CreateAttribute(doc, "type", "ChannelSelect"));
-                step2.Attributes.Append(CreateAttribute(doc, "texture", "($rgbmask)"));
-                step2.Attributes.Append(CreateAttribute(doc, "select", "0.0000,1.0000,0.0000,0.0000"));
-                step2.Attributes.Append(CreateAttribute(doc, "colorWrite", "Alpha"));
-                destination.AppendChild(step2);
+                XmlNode channelSelect = doc.CreateElement("step");
+                channelSelect.Attributes.Append(CreateAttribute(doc, "type", "ChannelSelect"));
+                channelSelect.Attributes.Append(CreateAttribute(doc, "texture", "($rgbmask)"));
+                channelSelect.Attributes.Append(CreateAttribute(doc, "select", "0.0000,1.0000,0.0000,0.0000"));
+                channelSelect.Attributes.Append(CreateAttribute(doc, "colorWrite", "Alpha"));
+                destination.AppendChild(channelSelect);
 
-                XmlNode step3 = doc.CreateElement("step");
-                step3.Attributes.Append(CreateAttribute(doc, "type", "ColorFill"));
-                step3.Attributes.Append(CreateAttribute(doc, "color", "($Color 1)"));
-                step3.Attributes.Append(CreateAttribute(doc, "enableBlending", _pattern.G.Blending.ToString()));
-                step3.Attributes.Append(CreateAttribute(doc, "srcBlend", "DestAlpha"));
-                step3.Attributes.Append(CreateAttribute(doc, "dstBlend", "InvDestAlpha"));
-                step3.Attributes.Append(CreateAttribute(doc, "sourceRect", "0,0,1,1"));
-                destination.AppendChild(step3);
+                XmlNode colorFill = doc.CreateElement("step");
+                colorFill.Attributes.Append(CreateAttribute(doc, "type", "ColorFill"));
+                colorFill.Attributes.Append(CreateAttribute(doc, "color", "($Color 1)"));
+                colorFill.Attributes.Append(CreateAttribute(doc, "enableBlending", _pattern.G.Blending.ToString()));
+                colorFill.Attributes.Append(CreateAttribute(doc, "srcBlend", "DestAlpha"));
+                colorFill.Attributes.Append(CreateAttribute(doc, "dstBlend", "InvDestAlpha"));
+                colorFill.Attributes.Append(CreateAttribute(doc, "sourceRect", "0,0,1,1"));
+                destination.AppendChild(colorFill);
             }
             // Channel 2
             if (_pattern.B.Enabled && _pattern.B.Background == null)
             {
-                XmlNode step2 = doc.CreateElement("step");
-                step2.Attributes.Append(CreateAttribute(doc, "type", "ChannelSelect"));
-                step2.Attributes.Append(CreateAttribute(doc, "texture", "($rgbmask)"));
-                step2.Attributes.Append(CreateAttribute(doc, "select", "0.0000,0.0000,1.0000,0.0000"));
-                step2.Attributes.Append(CreateAttribute(doc, "colorWrite", "Alpha"));
-                destination.AppendChild(step2);
+                XmlNode channelSelect = doc.CreateElement("step");
+                channelSelect.Attributes.Append(CreateAttribute(doc, "type", "ChannelSelect"));
+                channelSelect.Attributes.Append(CreateAttribute(doc, "texture", "($rgbmask)"));
+                channelSelect.Attributes.Append(CreateAttribute(doc, "select", "0.0000,0.0000,1.0000,0.0000"));
+                channelSelect.Attributes.Append(CreateAttribute(doc, "colorWrite", "Alpha"));
+                destination.AppendChild(channelSelect);
 
-                XmlNode step3 = doc.CreateElement("step");
-                step3.Attributes.Append(CreateAttribute(doc, "type", "ColorFill"));
-                step3.Attributes.Append(CreateAttribute(doc, "color", "($Color 2)"));
-                step3.Attributes.Append(CreateAttribute(doc, "enableBlending", _pattern.B.Blending.ToString()));
-                step3.Attributes.Append(CreateAttribute(doc, "srcBlend", "DestAlpha"));
-                step3.Attributes.Append(CreateAttribute(doc, "dstBlend", "InvDestAlpha"));
-                step3.Attributes.Append(CreateAttribute(doc, "sourceRect", "0,0,1,1"));
-                destination.AppendChild(step3);
+                XmlNode colorFill = doc.CreateElement("step");
+                colorFill.Attributes.Append(CreateAttribute(doc, "type", "ColorFill"));
+                colorFill.Attributes.Append(CreateAttribute(doc, "color", "($Color 2)"));
+                colorFill.Attributes.Append(CreateAttribute(doc, "enableBlending", _pattern.B.Blending.ToString()));
+                colorFill.Attributes.Append(CreateAttribute(doc, "srcBlend", "DestAlpha"));
+                colorFill.Attributes.Append(CreateAttribute(doc, "dstBlend", "InvDestAlpha"));
+                colorFill.Attributes.Append(CreateAttribute(doc, "sourceRect", "0,0,1,1"));
+                destination.AppendChild(colorFill);
             }
             // Channel 3
             if (_pattern.A.Enabled && _pattern.A.Background == null)
             {
-                XmlNode step2 = doc.CreateElement("step");
-                step2.Attributes.Append(CreateAttribute(doc, "type", "ChannelSelect"));
-                step2.Attributes.Append(CreateAttribute(doc, "texture", "($rgbmask)"));
-                step2.Attributes.Append(CreateAttribute(doc, "select", "0.0000,0.0000,0.0000,1.0000"));
-                step2.Attributes.Append(CreateAttribute(doc, "colorWrite", "Alpha"));
-                destination.AppendChild(step2);
+                XmlNode channelSelect = doc.CreateElement("step");
+                channelSelect.Attributes.Append(CreateAttribute(doc, "type", "ChannelSelect"));
+                channelSelect.Attributes.Append(CreateAttribute(doc, "texture", "($rgbmask)"));
+                channelSelect.Attributes.Append(CreateAttribute(doc, "select", "0.0000,0.0000,0.0000,1.0000"));
+                channelSelect.Attributes.Append(CreateAttribute(doc, "colorWrite", "Alpha"));
+                destination.AppendChild(channelSelect);
 
-                XmlNode step3 = doc.CreateElement("step");
-                step3.Attributes.Append(CreateAttribute(doc, "type", "ColorFill"));
-                step3.Attributes.Append(CreateAttribute(doc, "color", "($Color 3)"));
-                step3.Attributes.Append(CreateAttribute(doc, "enableBlending", _pattern.A.Blending.ToString()));
-                step3.Attributes.Append(CreateAttribute(doc, "srcBlend", "DestAlpha"));
-                step3.Attributes.Append(CreateAttribute(doc, "dstBlend", "InvDestAlpha"));
-                step3.Attributes.Append(CreateAttribute(doc, "sourceRect", "0,0,1,1"));
-                destination.AppendChild(step3);
+                XmlNode colorFill = doc.CreateElement("step");
+                colorFill.Attributes.Append(CreateAttribute(doc, "type", "ColorFill"));
+                colorFill.Attributes.Append(CreateAttribute(doc, "color", "($Color 3)"));
+                colorFill.Attributes.Append(CreateAttribute(doc, "enableBlending", _pattern.A.Blending.ToString()));
+                colorFill.Attributes.Append(CreateAttribute(doc, "srcBlend", "DestAlpha"));
+                colorFill.Attributes.Append(CreateAttribute(doc, "dstBlend", "InvDestAlpha"));
+                colorFill.Attributes.Append(CreateAttribute(doc, "sourceRect", "0,0,1,1"));
+                destination.AppendChild(colorFill);
             }
 
             // Runs after all colour steps and writes the spec map's red channel into alpha, so it
