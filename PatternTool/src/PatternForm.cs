@@ -550,7 +550,6 @@ namespace PatternTool
             int instanceId2 = new Random().Next(instanceId);
 
             string category = _pattern.Category;
-            category.Replace("/", "_");
 
             // The file-time suffix makes repeated exports of the same title produce distinct
             // names.
@@ -560,10 +559,9 @@ namespace PatternTool
             // CreateComplate therefore hashes title + "_" + packageId for its GUID, which is a
             // different input from the one used on the line above.
             name = packageId;
-            string packageName = packageId;
 
             DBPF package = new DBPF();
-            package.Name = packageName.Replace("-", "").ToLower() + ".package";
+            package.Name = packageId + ".package";
 
             // Add rgb mask
             DDS tmpDds = _dds;
@@ -581,7 +579,6 @@ namespace PatternTool
             string maskResKey = tmpDds.GenerateResKey();
 
             // Add complate xml
-            XmlDocument doc = new XmlDocument();
             Preset preset = CreateComplate(name, instanceId, instanceId2, maskResKey);
             string complateResKey = preset.GenerateResKey();
             package.AddEntry(preset);
@@ -593,7 +590,7 @@ namespace PatternTool
             string patternListResKey = patternList.GenerateResKey();
             package.AddEntry(patternList);
 
-            doc = new XmlDocument();
+            XmlDocument doc = new XmlDocument();
             XmlNode patternListNode = doc.CreateElement("patternlist");
             XmlNode patternsNode = doc.CreateElement("category");
             patternsNode.Attributes.Append(CreateAttribute(doc, "name", category));
@@ -620,8 +617,7 @@ namespace PatternTool
             // right and bottom (256 - 240) for the overlay drawn next.
             // The draw runs on the form's thread, which also paints the preview box from this image.
             Invoke((MethodInvoker)delegate { graph.DrawImage(preview.Image, new Rectangle(18, 18, 222, 222), 0, 0, 256, 256, GraphicsUnit.Pixel); });
-            Image img = PatternTool.Properties.Resources.thumboverlay;
-            graph.DrawImage(img, new Point(0, 0));
+            graph.DrawImage(PatternTool.Properties.Resources.thumboverlay, new Point(0, 0));
 
             thumbnail.Image = finalBmp;
             package.AddEntry(thumbnail);
@@ -652,15 +648,14 @@ namespace PatternTool
             package2.DisplayName = _pattern.Title;
             package2.Description = _pattern.Description;
             package2.Type = "pattern";
-            // Equals the DBPF Guid and the stem of the DBPF file name. The Replace and ToLower
-            // calls make no change, since packageId is already lowercase without dashes.
-            package2.PackageId = packageName.Replace("-", "").ToLower();
+            // Equals the DBPF Guid and the stem of the DBPF file name.
+            package2.PackageId = packageId;
             package2.SubType = "0x00000000";
             package2.LocalizedNames.Add(new LocalizedString(_pattern.Title));
             package2.LocalizedDescriptions.Add(new LocalizedString(_pattern.Description));
             package2.Dependencies.Add("0x050cffe800000000050cffe800000000");
 
-            package.Guid = packageName.Replace("-", "").ToLower();
+            package.Guid = packageId;
             package.ContentType = "pattern";
 
             // Added only after every entry has gone into the DBPF.
