@@ -564,19 +564,19 @@ namespace PatternTool
             package.Name = packageId + ".package";
 
             // Add rgb mask
-            DDS tmpDds = _dds;
+            DDS maskDds = _dds;
             // palette4Enabled.Enabled is false only after a non-DDS mask was loaded, so this is
             // how the code tells the two mask sources apart. An image mask is re-encoded here with
             // the compression choice, while a DDS mask is embedded exactly as it was loaded.
             if (!palette4Enabled.Enabled)
             {
-                tmpDds = new DDS(_pattern.UseCompression ? DDS.DXTFormat.DXT3 : DDS.DXTFormat.DXTNone);
-                tmpDds.AddImage(_mask as Bitmap, false);
+                maskDds = new DDS(_pattern.UseCompression ? DDS.DXTFormat.DXT3 : DDS.DXTFormat.DXTNone);
+                maskDds.AddImage(_mask as Bitmap, false);
             }
-            tmpDds.InstanceID = instanceId;
-            tmpDds.SecondInstanceID = instanceId2;
-            package.AddEntry(tmpDds);
-            string maskResKey = tmpDds.GenerateResKey();
+            maskDds.InstanceID = instanceId;
+            maskDds.SecondInstanceID = instanceId2;
+            package.AddEntry(maskDds);
+            string maskResKey = maskDds.GenerateResKey();
 
             // Add complate xml
             Preset preset = CreateComplate(name, instanceId, instanceId2, maskResKey);
@@ -608,7 +608,7 @@ namespace PatternTool
             thumbnail.TypeID = (DBPFType)0x2E75C765;
             // The thumbnail takes only the first instance id from the mask; its second id is not
             // set here.
-            thumbnail.InstanceID = tmpDds.InstanceID;
+            thumbnail.InstanceID = maskDds.InstanceID;
             string thumbnailKey = thumbnail.GenerateResKey();
             finalBmp = new Bitmap(256, 256);
             Graphics graph = Graphics.FromImage(finalBmp);
@@ -644,27 +644,27 @@ namespace PatternTool
             packageDescriptor.MetaTags.Add("numofthumbs", 1);
             packageDescriptor.MetaTags.Add("matcategory", category);
 
-            Sims3Package package2 = new Sims3Package();
-            package2.DisplayName = _pattern.Title;
-            package2.Description = _pattern.Description;
-            package2.Type = "pattern";
+            Sims3Package sims3Package = new Sims3Package();
+            sims3Package.DisplayName = _pattern.Title;
+            sims3Package.Description = _pattern.Description;
+            sims3Package.Type = "pattern";
             // Equals the DBPF Guid and the stem of the DBPF file name.
-            package2.PackageId = packageId;
-            package2.SubType = "0x00000000";
-            package2.LocalizedNames.Add(new LocalizedString(_pattern.Title));
-            package2.LocalizedDescriptions.Add(new LocalizedString(_pattern.Description));
-            package2.Dependencies.Add("0x050cffe800000000050cffe800000000");
+            sims3Package.PackageId = packageId;
+            sims3Package.SubType = "0x00000000";
+            sims3Package.LocalizedNames.Add(new LocalizedString(_pattern.Title));
+            sims3Package.LocalizedDescriptions.Add(new LocalizedString(_pattern.Description));
+            sims3Package.Dependencies.Add("0x050cffe800000000050cffe800000000");
 
             package.Guid = packageId;
             package.ContentType = "pattern";
 
             // Added only after every entry has gone into the DBPF.
-            package2.AddFile(package);
+            sims3Package.AddFile(package);
 
             // The package is serialised before it is returned, and both export paths then read its
             // Data directly.
-            package2.Serialize();
-            return package2;
+            sims3Package.Serialize();
+            return sims3Package;
         }
 
         /// <summary>
@@ -1055,30 +1055,30 @@ namespace PatternTool
             }
             int instanceId = new Random().Next();
             int instanceId2 = new Random().Next(instanceId);
-            CreatorDetails _creatorDetails = _workshop.GetCreatorDetails();
-            if (_creatorDetails == null)
+            CreatorDetails creatorDetails = _workshop.GetCreatorDetails();
+            if (creatorDetails == null)
             {
                 return;
             }
 
             // Add rgb mask
-            DDS tmpDds = _dds;
+            DDS maskDds = _dds;
             if (!palette4Enabled.Enabled)
             {
-                tmpDds = new DDS(_pattern.UseCompression ? DDS.DXTFormat.DXT3 : DDS.DXTFormat.DXTNone);
-                tmpDds.AddImage(_mask as Bitmap, false);
+                maskDds = new DDS(_pattern.UseCompression ? DDS.DXTFormat.DXT3 : DDS.DXTFormat.DXTNone);
+                maskDds.AddImage(_mask as Bitmap, false);
             }
-            tmpDds.InstanceID = instanceId;
-            tmpDds.SecondInstanceID = instanceId2;
+            maskDds.InstanceID = instanceId;
+            maskDds.SecondInstanceID = instanceId2;
 
             // Replaces the form's DDS with the re-encoded one. RGBMask and Complate must be stored
             // together, since the complate's mask reskey carries this DDS's instance ids.
-            _dds = tmpDds;
+            _dds = maskDds;
 
             string maskResKey = _dds.GenerateResKey();
             // In editor mode the raw TSW_ name goes into the complate; export replaces it with the
             // hex package id instead.
-            string name = "TSW_" + _creatorDetails.Name.Replace(" ", "_") + "_pattern_" + DateTime.Now.ToFileTime();
+            string name = "TSW_" + creatorDetails.Name.Replace(" ", "_") + "_pattern_" + DateTime.Now.ToFileTime();
             _complate = CreateComplate(name, instanceId, instanceId2, maskResKey);
             // Set only now, so an early return above leaves the form open with no result.
             this.DialogResult = DialogResult.OK;
