@@ -58,8 +58,6 @@ namespace PatternTool
         public PatternForm(bool isEditor)
         {
             _isEditor = isEditor;
-            // Already white from the field initialisers.
-            _color1 = _color2 = _color3 = _color4 = Color.White;
             _pattern = new WorkshopPattern();
             InitializeComponent();
             // Setting SelectedIndex fires the selection handlers, which write to _pattern, so
